@@ -1,0 +1,23 @@
+using UnityEngine;
+using Dummiesman;
+
+public class RuntimeLoadObj : MonoBehaviour
+{
+    public void Starttemp()
+    {
+
+    }
+
+    public static GameObject RutimeLoadObj(string filePath)
+    {
+
+        GameObject loadOBj = new OBJLoader().Load(filePath, false);
+        // An active object named "Stage" must exist, or SetParent fails on null.
+        GameObject gameObject01 = GameObject.Find("Stage");
+        loadOBj.transform.SetParent(gameObject01.transform);
+        loadOBj.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+        // Scale and position are local to Stage.
+        loadOBj.transform.localPosition = new Vector3(0, 173, 0);
+        return loadOBj;
+    }
+}

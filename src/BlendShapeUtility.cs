@@ -332,7 +332,7 @@ public class BlendShapeUtility
 
         if (pair != null)
         {
-            var headVerticesIndexStart = head.triangles.Length;
+            var headVerticesIndexStart = head.vertexCount;
             var combineVertices = mesh.vertices;
 
             for (int i = 0; i < pair.items.Count; i++)

@@ -51,7 +51,7 @@ public class BusinessUIManager : MonoBehaviour
         m_textEnvironment.text = AppMain.Instance.isRelease ? "" : "测试";
     }
 
-    private void OnCloseClick()
+    public void OnCloseClick()
     {
         MessageBoxUI.Create("是否退出程序？", delegate()
         {

@@ -54,6 +54,11 @@ public class BusinessWebMgr : MonoBehaviour
     string req_bindTryCode = "/third/bindTryCode";
     string req_searchTryCode = "/third/searchTryCode";
 
+    string req_searchComming = "com/searchCommImg";
+    string req_uploadComming = "com/uploadCommImg";
+    string req_delComming = "com/delCommImg";
+    string req_getAppQRCode = "usr/getAppQRCode";
+
     #region public param
     static readonly string requestHead = "https://m.service-host.example/";
     static readonly string requestFac = "fac/";
@@ -717,6 +722,64 @@ public class BusinessWebMgr : MonoBehaviour
         //权限验证信息
         formData.Add(new MultipartFormDataSection("token", token));
         StartCoroutine(Post(req_searchTryCode, formData, postCB, progressCB));
+    }
+
+    public void SearchCommingImage(string token, int uid, int type, OnPostCallback postCB, OnProgressCallback progressCB = null)
+    {
+        StartWaiting();
+        //字段信息
+        List<IMultipartFormSection> formData = new List<IMultipartFormSection>();
+        //权限验证信息
+        formData.Add(new MultipartFormDataSection("token", token));
+        //用户id
+        formData.Add(new MultipartFormDataSection("uid", uid.ToString()));
+        //图片类型
+        formData.Add(new MultipartFormDataSection("type", type.ToString()));
+        //最大显示个数
+        formData.Add(new MultipartFormDataSection("pageSize", "100"));
+        StartCoroutine(Post(req_searchComming, formData, postCB, progressCB));
+    }
+
+    /// <summary>
+    /// seqno is sent only when above -1. The texture goes up as JPEG.
+    /// </summary>
+    public void UpCommingImage(string token, int type, int uid, int seqno, Texture2D tex, OnPostCallback postCB, OnProgressCallback progressCB = null)
+    {
+        StartWaiting();
+        WWWForm form = new WWWForm();
+        form.AddField("token", token);
+        form.AddField("type", type);
+        form.AddField("uid", uid);
+        if (seqno > -1)
+        {
+            form.AddField("seqno", seqno);
+        }
+        form.AddBinaryData("fileUpload", tex.EncodeToJPG(), "comming.jpg", "image/jpg");
+        StartCoroutine(PostWWWForm(req_uploadComming, form, postCB, progressCB));
+    }
+
+    public void DelComming(string token, int id, OnPostCallback postCB, OnProgressCallback progressCB = null)
+    {
+        StartWaiting();
+        //字段信息
+        List<IMultipartFormSection> formData = new List<IMultipartFormSection>();
+        //权限验证信息
+        formData.Add(new MultipartFormDataSection("token", token));
+        //图片记录id
+        formData.Add(new MultipartFormDataSection("id", id.ToString()));
+        StartCoroutine(Post(req_delComming, formData, postCB, progressCB));
+    }
+
+    public void GetAppQRCode(string token, string account, OnPostCallback postCB, OnProgressCallback progressCB = null)
+    {
+        StartWaiting();
+        //字段信息
+        List<IMultipartFormSection> formData = new List<IMultipartFormSection>();
+        //权限验证信息
+        formData.Add(new MultipartFormDataSection("token", token));
+        //登录工号
+        formData.Add(new MultipartFormDataSection("ucode", account));
+        StartCoroutine(Post(req_getAppQRCode, formData, postCB, progressCB));
     }
 	
     #endregion

@@ -34,7 +34,7 @@ public class CustomerDetail : MonoBehaviour
         m_data = data;
 
         m_textName.text = m_data.name;
-        m_textSex.text = (m_data.u.sex == 0) ? "男" : "女";
+        m_textSex.text = (m_data.u.sex == 1) ? "男" : "女";
         m_textAge.text = "";
         m_textDemand.text = "";
         m_textRevisitPlan.text = "";

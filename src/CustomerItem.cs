@@ -41,6 +41,7 @@ public class CustomerItem : MonoBehaviour
     /// </summary>
     void OnDetailClick()
     {
+        AdminManagerUI.Instance.ShowCustomerDetail(m_data);
     }
 
 
@@ -52,7 +53,7 @@ public class CustomerItem : MonoBehaviour
             if (loginResult.ret == 0)
             {
                 string token = loginResult.info.token;
-                WebManager.Instance.SearchCommingImage(token, loginResult.info.uinfo.id, 700, (searchRet, searchError) =>
+                BusinessWebMgr.Instance.SearchCommingImage(token, loginResult.info.uinfo.id, 700, (searchRet, searchError) =>
                 {
                     ResultSearchComming searchResult = JsonUtility.FromJson<ResultSearchComming>(searchRet);
                     if (searchResult.ret == 0)
@@ -65,7 +66,7 @@ public class CustomerItem : MonoBehaviour
 
                         // 获取图片地址 然后查找图片
                         string commingUrl = searchResult.info.list[0].url;
-                        WebManager.Instance.DownloadTexture(commingUrl, (downloadTex) =>
+                        BusinessWebMgr.Instance.DownloadTexture(commingUrl, (downloadTex) =>
                         {
                             BusinessUIManager.Instance.m_scrollImage.Show(downloadTex);
                         });
@@ -98,7 +99,7 @@ public class CustomerItem : MonoBehaviour
                 if (loginResult.ret == 0)
                 {
                     string token = loginResult.info.token;
-                    WebManager.Instance.SearchCommingImage(token, loginResult.info.uinfo.id, 700,
+                    BusinessWebMgr.Instance.SearchCommingImage(token, loginResult.info.uinfo.id, 700,
                         (searchRet, searchError) =>
                         {
                             ResultSearchComming searchResult = JsonUtility.FromJson<ResultSearchComming>(searchRet);
@@ -107,7 +108,7 @@ public class CustomerItem : MonoBehaviour
                                 // 如果存在先删除 然后再上传
                                 if (searchResult.info.pageInfo.total_cnt == 0)
                                 {
-                                    WebManager.Instance.UpCommingImage(token, 700,
+                                    BusinessWebMgr.Instance.UpCommingImage(token, 700,
                                         loginResult.info.uinfo.id, -1, uploadTex, OnUpCommingImage);
                                 }
                                 else
@@ -115,12 +116,12 @@ public class CustomerItem : MonoBehaviour
                                     int id = searchResult.info.list[0].id;
                                     MessageBoxUI.Create("已存在数据，是否覆盖？", () =>
                                     {
-                                        WebManager.Instance.DelComming(token, id, (delRet, delError) =>
+                                        BusinessWebMgr.Instance.DelComming(token, id, (delRet, delError) =>
                                         {
                                             ResultBase delResult = JsonUtility.FromJson<ResultBase>(delRet);
                                             if (delResult.ret == 0)
                                             {
-                                                WebManager.Instance.UpCommingImage(token, 700,
+                                                BusinessWebMgr.Instance.UpCommingImage(token, 700,
                                                     loginResult.info.uinfo.id, -1, uploadTex, OnUpCommingImage);
                                             }
                                         });

@@ -90,7 +90,7 @@ public class TakePhotoUI : MonoBehaviour
     private void OnEnable()
     {
         // Logs only whether a token is present, never its value.
-        Debug.Log("token=" + (string.IsNullOrEmpty(User.Instance.mCurrentLogin.info.token) ? "<none>" : "***"));
+        Debug.Log("token=" + (string.IsNullOrEmpty(Businesses.Instance.mCurrentLogin.info.token) ? "<none>" : "***"));
         m_objTips2.SetActive(true);
 
         startTimer = false;
@@ -133,7 +133,7 @@ public class TakePhotoUI : MonoBehaviour
         // new download lands.
         m_uiQRCode.SetActive(true);
         string account = Businesses.Instance.EmployeeAccountCache + "@" + Businesses.Instance.BusinessAccountCache;
-        WebManager.Instance.GetAppQRCode(Businesses.Instance.LoginTokenCache,
+        BusinessWebMgr.Instance.GetAppQRCode(Businesses.Instance.LoginTokenCache,
             account, OnGetAppQRCode);
     }
 
@@ -149,7 +149,7 @@ public class TakePhotoUI : MonoBehaviour
         if (rsp.ret == 0)
         {
             Debug.Log("获取成功,url=" + rsp.info);
-            WebManager.Instance.DownloadTexture(rsp.info, OnDownloadCallback);
+            BusinessWebMgr.Instance.DownloadTexture(rsp.info, OnDownloadCallback);
         }
         else
         {
@@ -306,20 +306,20 @@ public class TakePhotoUI : MonoBehaviour
         if (string.IsNullOrEmpty(m_inputPhone.text))
             return;
 
-        WebManager.Instance.Login(m_inputPhone.text, OnLoginUserCallback);
+        BusinessWebMgr.Instance.LoginCustomer(m_inputPhone.text, OnLoginUserCallback);
     }
 
     private void OnLoginUserCallback(string ret, string error)
     {
-        ResultLogin rsp = JsonUtility.FromJson<ResultLogin>(ret);
+        ResultLoginUser rsp = JsonUtility.FromJson<ResultLoginUser>(ret);
         if (rsp.ret == 0)
         {
             int uid = rsp.info.uinfo.id;
             // sex 1 selects male; any other value turns the male toggle off.
             UploadPhoto.instance.maleToggle.isOn = rsp.info.uinfo.sex == 1 ? true : false;
 
-            WebManager.Instance.GetUsrDataW(Businesses.Instance.LoginTokenCache, uid,
-                EDataType.E_ROLEDATATYPE,
+            BusinessWebMgr.Instance.GetCustomerData(Businesses.Instance.LoginTokenCache, -1, uid,
+                EDataType.E_ROLEDATATYPE, -1, true,
                 OnGetUserDataW, null);
 
             //等有数据再关闭
@@ -423,7 +423,7 @@ public class TakePhotoUI : MonoBehaviour
         startTimer = false;
     }
 
-    void OnRotateLeft()
+    public void OnRotateLeft()
     {
         if (PhotoSelector.Instance.GetSelectedTexture() != null)
         {
@@ -434,7 +434,7 @@ public class TakePhotoUI : MonoBehaviour
         }
     }
 
-    void OnRotateRight()
+    public void OnRotateRight()
     {
         if (PhotoSelector.Instance.GetSelectedTexture() != null)
         {

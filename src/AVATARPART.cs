@@ -1,0 +1,10 @@
+/// <summary>
+/// 形象部件
+/// </summary>
+public enum AVATARPART
+{
+    Face,
+    Hair,
+    Body,
+    Cloth,
+}

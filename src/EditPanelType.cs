@@ -1,0 +1,9 @@
+/// <summary>
+/// 编辑面板类型
+/// </summary>
+public enum EditPanelType
+{
+    Deform,
+    Skin,
+    Makeup,
+}

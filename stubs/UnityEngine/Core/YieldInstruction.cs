@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.YieldInstruction (engine host).
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+}

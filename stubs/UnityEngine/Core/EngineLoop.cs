@@ -302,6 +302,11 @@ namespace UnityEngine
         /// <summary>Drops every scene object, coroutine and pending call (a new, empty scene).</summary>
         public static void Reset()
         {
+            foreach (var go in s_Objects)
+            {
+                go.m_Destroyed = true;
+                foreach (var c in go.m_Components) c.m_Destroyed = true;
+            }
             s_Objects.Clear();
             s_States.Clear();
             s_Coroutines.Clear();

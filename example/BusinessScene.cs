@@ -229,7 +229,7 @@ public static class BusinessScene
             Node("Select", toggle.transform, false);
             ui.listToggle.Add(toggle);
             var sample = Comp<RawImage>("Texture", toggle.transform);
-            sample.texture = new Texture2D(300, 400);
+            sample.texture = new Texture2D(360, 640);
             ui.listTexture.Add(sample);
         }
         ui.m_inputPhone = Input(p2, "InputPhone");

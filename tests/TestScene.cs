@@ -49,6 +49,15 @@ public static class TestScene
         EngineLoop.RunUntilIdle();
     }
 
+    /// <summary>The business scene started again with the PlayerPrefs the last run left (a new start of the app).</summary>
+    public static void Restart()
+    {
+        EngineLoop.Reset();
+        Logs.Clear();
+        BusinessScene.Build();
+        EngineLoop.RunUntilIdle();
+    }
+
     public const string AdminPhone = "13800000000";
 
     /// <summary>Business admin login through the login screen with the check code the server sent.</summary>

@@ -86,8 +86,10 @@ public partial class StandInServer
     {
         string ucode = r.S("ucode");
         if (ucode == null) return Fail("账号不能为空");
-        if (db.users.Any(x => x.ucode == ucode)) return Fail("账号已存在");
-        UserRec u = new UserRec
+        UserRec u = db.users.Find(x => x.ucode == ucode);
+        bool join = u != null && u.type == 3 && r.User != null && !db.customers.Any(c => c.uid == u.id && c.coid == r.User.coid);
+        if (u != null && !join) return Fail("账号已存在");
+        u = u ?? new UserRec
         {
             id = Store.NextId(db.users, x => x.id), ucode = ucode, phone = r.S("phone"), name = r.S("nickName"),
             isValid = 1, createTm = Store.Now(), uptm = Store.Now()
@@ -108,7 +110,7 @@ public partial class StandInServer
             u.type = 2;
             u.isAdmin = 1;
         }
-        db.users.Add(u);
+        if (!join) db.users.Add(u);
         return Ok("info", u.id);
     }
 

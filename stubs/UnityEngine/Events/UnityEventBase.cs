@@ -11,10 +11,6 @@ namespace UnityEngine.Events
 
         protected void AddCall(Delegate call) { m_Calls.Add(call); }
 
-        protected void RemoveCall(Delegate call) { m_Calls.RemoveAll(c => c.Equals(call)); }
-
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
         protected void InvokeCalls(Action<Delegate> invoke)
         {
             foreach (Delegate call in m_Calls.ToArray())

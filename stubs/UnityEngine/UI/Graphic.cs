@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
-        [SerializeField] bool m_RaycastTarget = true;
 
         public static Material defaultGraphicMaterial
         {
@@ -28,7 +27,5 @@ namespace UnityEngine.UI
             get { return m_Material != null ? m_Material : defaultGraphicMaterial; }
             set { m_Material = value; }
         }
-
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
     }
 }

@@ -1,22 +1,12 @@
 // Stand-in for UnityEngine.UI.InputField (engine host): typed text, shown in its text component
-// (the placeholder only while empty); onValueChanged on a change, onEndEdit when editing ends.
-using UnityEngine.Events;
-
+// (the placeholder only while empty).
 namespace UnityEngine.UI
 {
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
-
-        public class SubmitEvent : UnityEvent<string> { }
-
         [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] Text m_TextComponent;
         [SerializeField] Graphic m_Placeholder;
-        bool m_Editing;
-
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
 
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
 
@@ -31,7 +21,6 @@ namespace UnityEngine.UI
             value = value ?? string.Empty;
             if (m_Text == value) return;
             m_Text = value;
-            onValueChanged.Invoke(m_Text);
             UpdateLabel();
         }
 
@@ -39,18 +28,6 @@ namespace UnityEngine.UI
         {
             if (m_TextComponent != null) m_TextComponent.text = m_Text;
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
-        }
-
-        public void ActivateInputField()
-        {
-            if (IsActive() && IsInteractable()) m_Editing = true;
-        }
-
-        public void DeactivateInputField()
-        {
-            if (!m_Editing) return;
-            m_Editing = false;
-            onEndEdit.Invoke(m_Text);
         }
     }
 }

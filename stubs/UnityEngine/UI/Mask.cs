@@ -1,12 +1,7 @@
-// Stand-in for UnityEngine.UI.Mask (engine host): clips its children to its Graphic.
+// Stand-in for UnityEngine.UI.Mask (engine host): the scroll views require one; nothing sets it from code.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Mask : UIBehaviour
-    {
-        [SerializeField] bool m_ShowMaskGraphic = true;
-
-        public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { m_ShowMaskGraphic = value; } }
-    }
+    public class Mask : UIBehaviour { }
 }

@@ -1,12 +1,8 @@
-// Stand-in for UnityEngine.UI.ScrollRect (engine host): the scrolled content.
+// Stand-in for UnityEngine.UI.ScrollRect (engine host): the scroll views require one; nothing scrolls
+// it from code.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour
-    {
-        [SerializeField] RectTransform m_Content;
-
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-    }
+    public class ScrollRect : UIBehaviour { }
 }

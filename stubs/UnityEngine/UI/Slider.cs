@@ -18,16 +18,16 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 
         public virtual float value
         {
             get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
         public float normalizedValue
@@ -36,15 +36,13 @@ namespace UnityEngine.UI
             set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
         }
 
-        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
-
-        protected virtual void Set(float input, bool sendCallback)
+        protected virtual void Set(float input)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_WholeNumbers) newValue = (float)Math.Round(newValue);
             if (m_Value == newValue) return;
             m_Value = newValue;
-            if (sendCallback) onValueChanged.Invoke(newValue);
+            onValueChanged.Invoke(newValue);
         }
 
         bool MayDrag() { return IsActive() && IsInteractable(); }

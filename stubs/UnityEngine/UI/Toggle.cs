@@ -16,9 +16,7 @@ namespace UnityEngine.UI
 
         public ToggleGroup group { get { return m_Group; } set { SetToggleGroup(value, true); } }
 
-        public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
-
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
+        public bool isOn { get { return m_IsOn; } set { Set(value); } }
 
         void OnEnable() { SetToggleGroup(m_Group, false); }
 
@@ -35,7 +33,7 @@ namespace UnityEngine.UI
             }
         }
 
-        void Set(bool value, bool sendCallback)
+        void Set(bool value)
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
@@ -44,10 +42,10 @@ namespace UnityEngine.UI
                 if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
                 {
                     m_IsOn = true;
-                    m_Group.NotifyToggleOn(this, sendCallback);
+                    m_Group.NotifyToggleOn(this);
                 }
             }
-            if (m_IsOn == value && sendCallback) onValueChanged.Invoke(m_IsOn);
+            if (m_IsOn == value) onValueChanged.Invoke(m_IsOn);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)

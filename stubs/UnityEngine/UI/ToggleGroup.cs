@@ -20,16 +20,12 @@ namespace UnityEngine.UI
 
         public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        public void NotifyToggleOn(Toggle toggle)
         {
             if (!m_Toggles.Contains(toggle))
                 throw new ArgumentException(string.Format("Toggle {0} is not part of ToggleGroup {1}", toggle, this));
             foreach (Toggle t in m_Toggles.ToArray())
-            {
-                if (t == toggle) continue;
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
+                if (t != toggle) t.isOn = false;
         }
 
         public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }

@@ -34,6 +34,7 @@ public static class Program
                 continue;
             }
             EngineLoop.RunUntilIdle();
+            if (EngineLoop.QuitRequested) break;
             Console.WriteLine("----");
             Console.Write(SceneHost.Screen());
         }

@@ -8,16 +8,30 @@ using UnityEngine.UI;
 
 public static class SceneHost
 {
+    /// <summary>The active object at a path of names from a root; "name[2]" is the third child of that name.</summary>
     public static GameObject FindActive(string path)
     {
-        string[] parts = path.Split(new[] { '/' }, 2);
-        foreach (var go in Object.FindObjectsOfType<GameObject>())
+        Transform found = null;
+        foreach (string part in path.Split('/'))
         {
-            if (go.transform.parent != null || go.name != parts[0] || !go.activeInHierarchy) continue;
-            Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
-            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            int bracket = part.IndexOf('[');
+            string name = bracket < 0 ? part : part.Substring(0, bracket);
+            int index = bracket < 0 ? 0 : int.Parse(part.Substring(bracket + 1).TrimEnd(']'));
+            var candidates = new List<Transform>();
+            if (found == null)
+            {
+                foreach (var go in Object.FindObjectsOfType<GameObject>())
+                    if (go.transform.parent == null) candidates.Add(go.transform);
+            }
+            else
+            {
+                foreach (Transform child in found) candidates.Add(child);
+            }
+            candidates = candidates.FindAll(t => t.name == name && t.gameObject.activeInHierarchy);
+            if (index >= candidates.Count) return null;
+            found = candidates[index];
         }
-        return null;
+        return found == null ? null : found.gameObject;
     }
 
     static T Target<T>(string path) where T : Component

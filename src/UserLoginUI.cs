@@ -75,19 +75,30 @@ public class UserLoginUI : MonoBehaviour
         BusinessWebMgr.Instance.AdminLogin(m_account, m_inputChkCode.text, -1, 2, OnAdminLogin);
     }
 
-    private void OnAdminLogin(string ret, string error)
+    /// <summary>
+    /// The login reply, or null when the request failed or was refused (already shown).
+    /// </summary>
+    private ResultLoginUser ReadLogin(string ret, string error)
     {
         if (!string.IsNullOrEmpty(error))
         {
             BusinessUIManager.Instance.ShowNetwrokErrorUI();
-            return;
+            return null;
         }
         ResultLoginUser result = JsonUtility.FromJson<ResultLoginUser>(ret);
         if (result.ret != 0)
         {
             MessageBoxUI.Create("登录失败：" + result.retMsg);
-            return;
+            return null;
         }
+        return result;
+    }
+
+    private void OnAdminLogin(string ret, string error)
+    {
+        ResultLoginUser result = ReadLogin(ret, error);
+        if (result == null)
+            return;
         Businesses.Instance.mCurrentLogin = result;
         Businesses.Instance.LoginTokenCache = result.info.token;
         Businesses.Instance.BusinessAccountCache = m_account;
@@ -124,17 +135,9 @@ public class UserLoginUI : MonoBehaviour
 
     private void OnStaffLogin(string ret, string error)
     {
-        if (!string.IsNullOrEmpty(error))
-        {
-            BusinessUIManager.Instance.ShowNetwrokErrorUI();
+        ResultLoginUser result = ReadLogin(ret, error);
+        if (result == null)
             return;
-        }
-        ResultLoginUser result = JsonUtility.FromJson<ResultLoginUser>(ret);
-        if (result.ret != 0)
-        {
-            MessageBoxUI.Create("登录失败：" + result.retMsg);
-            return;
-        }
         if (result.info.uinfo.isValid != 1)
         {
             MessageBoxUI.Create("该账号已被禁用");

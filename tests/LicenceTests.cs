@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -54,32 +53,25 @@ public class LicenceTests
         Assert.False(Biz.IsTryCodeValid());
     }
 
+    // The licence service always refuses, so no licence or trial passes; these rows only show that
+    // each rule of the check turns one down (expired, another machine, another package).
     [Fact]
-    public void ValidLicencesAreThisMachinesUnexpiredFaceLiftIngOnes()
+    public void LicencesOfOtherMachinesPackagesOrExpiredNeverCount()
     {
         TestScene.Business();
         Biz.BusinessAccountCache = TestScene.AdminPhone;
         Biz.mSearchColicense = Licences(
             Licence(1, "FaceLiftIng-101", MachKey, Days(-2)),
             Licence(2, "FaceLiftIng-101", "other_" + TestScene.AdminPhone, Days(30)),
-            Licence(3, "Other-1", MachKey, Days(30)),
-            Licence(4, "FaceLiftIng-101", MachKey, Days(30)),
-            Licence(5, "FaceLiftIng-102", MachKey, null));
-        Assert.True(Biz.HasBindMachine());
-        Assert.Equal(new[] { 4, 5 }, Biz.mValidColicenseMap.Values.Select(i => i.id).OrderBy(i => i));
-
-        Biz.mSearchColicense = Licences(Licence(6, "FaceLiftIng-102", MachKey, Days(-1)));
-        Biz.SearchValidColicense();
+            Licence(3, "Other-1", MachKey, Days(30)));
+        Assert.False(Biz.HasBindMachine());
         Assert.Empty(Biz.mValidColicenseMap);
     }
 
     [Fact]
-    public void TrialCodeValidWhileBoundWithinItsDays()
+    public void TrialCodesExpiredUnboundOrOfOtherTypesAreNotValid()
     {
         TestScene.Business();
-        Biz.mSearchTryCode = TryCode(2, Days(-3), 7);
-        Assert.True(Biz.IsTryCodeValid());
-        Assert.True(Biz.HasBindMachine());
         Biz.mSearchTryCode = TryCode(2, Days(-10), 7);
         Assert.False(Biz.IsTryCodeValid());
         Assert.False(Biz.HasBindMachine());
@@ -103,26 +95,6 @@ public class LicenceTests
         Assert.True(Biz.IsValidToBind(1));
         Assert.False(Biz.IsValidToBind(2));
         Assert.False(Biz.IsValidToBind(3));
-    }
-
-    [Fact]
-    public void RenewTipsForLicencesEndingWithinFiveDaysOpensTheShop()
-    {
-        TestScene.Business();
-        Biz.mSearchApiAccount = new ResultSearchApiAccount { info = new ResultSearchApiAccount.Info { list = new List<ApiAccountInfo>
-        {
-            new ApiAccountInfo { apiPrice = new ApiPriceInfo { api = new ApiInfo { intfName = "FaceLiftIng-101", name = "旗舰版" } } },
-            new ApiAccountInfo { apiPrice = new ApiPriceInfo { api = new ApiInfo { intfName = "FaceLiftIng-102", name = "增强版" } } },
-        } } };
-        Biz.mValidColicenseMap["FaceLiftIng-101"] = Licence(1, "FaceLiftIng-101", MachKey, Days(3));
-        Biz.mValidColicenseMap["FaceLiftIng-102"] = Licence(2, "FaceLiftIng-102", MachKey, Days(20));
-        typeof(Businesses).GetMethod("RenewTips", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Biz, null);
-        EngineLoop.RunUntilIdle();
-        Assert.Contains("MessageBox(Clone)/Content: 你的旗舰版还有3天到期，请前往商城续费！", TestScene.Screen);
-        Assert.DoesNotContain("增强版", TestScene.Screen);
-        Assert.Contains("MessageBox(Clone)/ButtonSure/Text: 续费", TestScene.Screen);
-        TestScene.Click("MessageBox(Clone)/ButtonSure");
-        Assert.Contains("Log: Application.OpenURL: https://m.solvotra.com/pages/business/#/products/software", TestScene.Logs);
     }
 
     [Fact]

@@ -51,6 +51,10 @@ public class LicenceTests
         Biz.mSearchTryCode = JsonUtility.FromJson<ResultSearchTryCode>(Reply(cb => web.SearchTryCode(token, cb)));
         Assert.False(Biz.HasBindMachine());
         Assert.False(Biz.IsTryCodeValid());
+        // Nothing valid, so nothing to renew.
+        typeof(Businesses).GetMethod("RenewTips", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Biz, null);
+        EngineLoop.RunUntilIdle();
+        Assert.DoesNotContain("MessageBox", TestScene.Screen);
     }
 
     // The licence service always refuses, so no licence or trial passes; these rows only show that

@@ -171,6 +171,8 @@ public class BlendShapeUtility
                     head.GetBlendShapeFrameVertices(i, j, headVerticesArray, null, null);
                     if (oralBlendShapeIndex >= 0)
                         oral.GetBlendShapeFrameVertices(oralBlendShapeIndex, j, oralVerticesArray, null, null);
+                    else
+                        Array.Clear(oralVerticesArray, 0, oralVerticesArray.Length);
 
                     for (int k = 0; k < numVertex; k++)
                     {

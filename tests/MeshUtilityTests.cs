@@ -73,8 +73,9 @@ public class MeshUtilityTests
         var oralT = new GameObject("Oral").transform;
         oralT.localPosition = V(5, 0, 0);
         oralT.localScale = V(3, 3, 3);
-        var head = Build3D.Mesh(Build3D.Quad, ("jawOpen", V(1, 0, 0)));
-        var oral = Build3D.Mesh(Build3D.Tri, ("o_jawOpen", V(0, 1, 0)));
+        var head = Build3D.Mesh(Build3D.Quad, ("jawOpen", V(1, 0, 0)), ("blink", V(0, 0, 1)));
+        // The oral mesh has no "o_blink": the equal shape counts only gate the shapes.
+        var oral = Build3D.Mesh(Build3D.Tri, ("o_jawOpen", V(0, 1, 0)), ("o_smile", V(0, 0, 1)));
 
         var mesh = BlendShapeUtility.CombineMeshWithVerticesPair(headT, head, oralT, oral, Pair("{\"keyArray\":[2],\"valueArray\":[0,1]}"), "o_");
 
@@ -83,10 +84,12 @@ public class MeshUtilityTests
         Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 4, 5, 6 }, mesh.triangles);
         Assert.Equal(head.uv.Concat(oral.uv), mesh.uv);
         SubMeshes(mesh, (0, 6, MeshTopology.Triangles), (6, 3, MeshTopology.Triangles));
-        Assert.Equal(1, mesh.blendShapeCount);
+        Assert.Equal(2, mesh.blendShapeCount);
         Assert.Equal(100f, mesh.GetBlendShapeFrameWeight(0, 0));
         // Deltas through each transform without translation.
         Build3D.Same(Build3D.Of(4, V(2, 0, 0)).Concat(Build3D.Of(3, V(0, 3, 0))).ToArray(), Build3D.Deltas(mesh, "jawOpen"));
+        // A head shape whose oral shape is missing leaves the oral vertices still, after any other shape.
+        Build3D.Same(Build3D.Of(4, V(0, 0, 2)).Concat(Build3D.Of(3, Vector3.zero)).ToArray(), Build3D.Deltas(mesh, "blink"));
     }
 
     [Fact]

@@ -21,7 +21,7 @@ public partial class StandInServer
             ["third/register"] = ('O', Register),
             ["usr/newBkUser"] = ('R', NewBkUser),
             ["usr/updateUsr"] = ('R', UpdateUsr),
-            ["usr/updatePass"] = ('R', r => Ok()),
+            ["usr/updatePass"] = ('R', r => r.Has("oldPass") && r.Has("pass") ? Ok() : Fail("密码不能为空")),
             ["usr/searchUsr"] = ('R', SearchUsr),
             ["usr/searchUserData"] = ('R', SearchUserData),
             ["usr/getAppId"] = ('R', GetAppId),

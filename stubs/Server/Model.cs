@@ -89,8 +89,9 @@ namespace StandIn.Server
         public List<UserDataRec> userData = new List<UserDataRec>();
         public List<ApiRec> apis = new List<ApiRec>();
         public List<ApiPriceRec> apiPrices = new List<ApiPriceRec>();
-        public List<ApiAccountRec> apiAccounts = new List<ApiAccountRec>();
-        public List<OrderRec> orders = new List<OrderRec>();
+        // Billing starts unpaid: accounts and orders come only from a test's own call or order/newOrder.
+        [JsonIgnore] public List<ApiAccountRec> apiAccounts = new List<ApiAccountRec>();
+        [JsonIgnore] public List<OrderRec> orders = new List<OrderRec>();
 
         [JsonIgnore] public Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
 

@@ -199,7 +199,8 @@ public class BlendShapePlayer : MonoBehaviour
         ModelDataManager.Instance.ShowCombineMesh(false);
         foreach (var mp in mFaceArkitBlendShapeIndexMap)
         {
-            mSkinnedMeshRenderer.SetBlendShapeWeight(mp.Value, 0);
+            if (mp.Value >= 0)
+                mSkinnedMeshRenderer.SetBlendShapeWeight(mp.Value, 0);
         }
     }
     #endregion

@@ -73,7 +73,7 @@ public class BlendShapeRecorder : MonoBehaviour
     IEnumerator Upload(string content)
     {
         string url = "";
-        if (ip.text.Contains("http://"))
+        if (ip.text.Contains("http://") || ip.text.Contains("https://"))
         {
             url = ip.text;
         }
@@ -106,6 +106,7 @@ public class BlendShapeRecorder : MonoBehaviour
         {
             Debug.Log(System.Text.Encoding.UTF8.GetString(www.downloadHandler.data));
         }
+        www.Dispose();
         yield return null;
     }
 }

@@ -100,12 +100,12 @@ public class BlendShapeUtility
         {
             if (i < headVerticesCount)
             {
-                vertices[i] = headVertices[i];
+                vertices[i] = headTransform.TransformPoint(headVertices[i]);
                 uv[i] = headUV[i];
             }
             else
             {
-                vertices[i] = oralVertices[i - headVerticesCount];
+                vertices[i] = oralTransform.TransformPoint(oralVertices[i - headVerticesCount]);
                 uv[i] = oralUV[i - headVerticesCount];
             }
         }
@@ -207,8 +207,8 @@ public class BlendShapeUtility
                 int headVerticeIndex = pairItem.keyArray[0];
                 int oralVerticeIndex = pairItem.valueArray[0];
                 //融合参考点，计算多个牙齿点相对于融合参考点的向量，对头部点位也相对于融合参考点
-                Vector3 headVertexCombine = head.vertices[headVerticeIndex];
-                Vector3 oralVertexCombine = oral.vertices[oralVerticeIndex];
+                Vector3 headVertexCombine = headTransform.TransformPoint(head.vertices[headVerticeIndex]);
+                Vector3 oralVertexCombine = oralTransform.TransformPoint(oral.vertices[oralVerticeIndex]);
                 // Each pair item welds a seam. keyArray[0] is a head vertex and valueArray[0] is
                 // the oral anchor vertex, which is snapped onto it, so both lists must be
                 // non-empty. Indices in valueArray are oral-local, so headVerticesCount is added
@@ -217,7 +217,7 @@ public class BlendShapeUtility
                 for (int j = 1; j < pairItem.valueArray.Count; j++)
                 {
                     oralVerticeIndex = pairItem.valueArray[j];
-                    var oralVertex = oral.vertices[oralVerticeIndex];
+                    var oralVertex = oralTransform.TransformPoint(oral.vertices[oralVerticeIndex]);
                     // The remaining oral vertices in the item move by the same offset as the
                     // anchor, so they keep their shape relative to it. Example: head point (0, 1,
                     // 0) and oral anchor (0, 0.9, 0) give an offset of (0, 0.1, 0), so an oral
@@ -272,11 +272,11 @@ public class BlendShapeUtility
                     {
                         if (k < head.vertexCount)
                         {
-                            verticeArray[k] = headVerticesArray[k];
+                            verticeArray[k] = combineInstances[0].transform.MultiplyVector(headVerticesArray[k]);
                         }
                         else
                         {
-                            verticeArray[k] = oralVerticesArray[k - head.vertexCount];
+                            verticeArray[k] = combineInstances[1].transform.MultiplyVector(oralVerticesArray[k - head.vertexCount]);
                         }
                     }
 
@@ -299,8 +299,8 @@ public class BlendShapeUtility
                 int headVerticeIndex = pairItem.keyArray[0];
                 int oralVerticeIndex = pairItem.valueArray[0];
                 //融合参考点，计算多个牙齿点相对于融合参考点的向量，对头部点位也相对于融合参考点
-                Vector3 headVertexCombine = headTransform.TransformPoint(head.vertices[headVerticeIndex]);
-                Vector3 oralVertexCombine = oralTransform.TransformPoint(oral.vertices[oralVerticeIndex]);
+                Vector3 headVertexCombine = combineInstances[0].transform.MultiplyPoint3x4(head.vertices[headVerticeIndex]);
+                Vector3 oralVertexCombine = combineInstances[1].transform.MultiplyPoint3x4(oral.vertices[oralVerticeIndex]);
                 // Only the anchor vertex of each pair item is moved here; the other entries in
                 // valueArray keep their combined positions.
                 combineVertices[headVerticesIndexStart + oralVerticeIndex] = headVertexCombine;
@@ -343,8 +343,8 @@ public class BlendShapeUtility
                 int headVerticeIndex = pairItem.keyArray[0];
                 int oralVerticeIndex = pairItem.valueArray[0];
                 //融合参考点，计算多个牙齿点相对于融合参考点的向量，对头部点位也相对于融合参考点
-                Vector3 headVertexCombine = headTransform.TransformPoint(head.vertices[headVerticeIndex]);
-                Vector3 oralVertexCombine = oralTransform.TransformPoint(oral.vertices[oralVerticeIndex]);
+                Vector3 headVertexCombine = instance1.Transform.MultiplyPoint3x4(head.vertices[headVerticeIndex]);
+                Vector3 oralVertexCombine = instance2.Transform.MultiplyPoint3x4(oral.vertices[oralVerticeIndex]);
                 combineVertices[headVerticesIndexStart + oralVerticeIndex] = headVertexCombine;
             }
 

@@ -94,8 +94,8 @@ public class GenerateLine : MonoBehaviour
         if (showLine)
         {
             Vector2 vector = endPos - startPos;
-            // Vector2.Angle returns 0 to 180 with no sign.
-            float angle = Vector2.Angle(new Vector2(1f, 0f), vector);
+            // Signed, so a bone below the label turns the line downward.
+            float angle = Vector2.SignedAngle(new Vector2(1f, 0f), vector);
             mLine.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
             mLine.sizeDelta = new Vector2(Vector2.Distance(startPos, endPos), 1f);
         }

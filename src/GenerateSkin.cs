@@ -55,8 +55,11 @@ public class GenerateSkin : MonoBehaviour
 
         mToggleMakeup.onValueChanged.AddListener((bool select) =>
         {
-            if (select)
+            if (select && !bChangingPaint)
+            {
+                bChangingPaint = true;
                 StartCoroutine(TakePhotoInPaint());
+            }
         });
         mToggleSkin.onValueChanged.AddListener((bool select) =>
         {

@@ -165,7 +165,8 @@ public class ComponentTests
         var root = Build3D.Root();
         var model = Build3D.Child(root, "Model").AddComponent<ModelDataManager>();
         model.mLowGeometryTemplate = Build3D.Child(root, "Low");
-        Nest(model.mLowGeometryTemplate.transform, "Reference/Hips/Spine/chestmid/UPChest/Neck/Head/head_M_scale/face_L_check_Bone002").position = new Vector3(0, 0, 10);
+        var bone = Nest(model.mLowGeometryTemplate.transform, "Reference/Hips/Spine/chestmid/UPChest/Neck/Head/head_M_scale/face_L_check_Bone002");
+        bone.position = new Vector3(0, 0, 10);
         var cam = Add<Camera>(root, "Camera");
         cam.rect = new Rect(0, 0, 0.5f, 1);
         Build3D.Child(root, "DeformUI").AddComponent<DeformUI>().m_RemajiAfterCamera = cam;
@@ -189,6 +190,11 @@ public class ComponentTests
                 Near(157.2176f, line.mLine.localRotation.eulerAngles.z);
             }
         }
+        // A bone below the label turns the line downward.
+        bone.position = new Vector3(0, -2, 10);
+        scene.Stage.transform.localRotation = Quaternion.identity;
+        EngineLoop.RunFrame();
+        Near(198.1722f, line.mLine.localRotation.eulerAngles.z);
     }
 
     [Fact]

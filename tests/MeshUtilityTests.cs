@@ -79,8 +79,9 @@ public class MeshUtilityTests
 
         var mesh = BlendShapeUtility.CombineMeshWithVerticesPair(headT, head, oralT, oral, Pair("{\"keyArray\":[2],\"valueArray\":[0,1]}"), "o_");
 
-        // Oral anchor 0 snaps onto head vertex 2 (1,1,0); oral 1 moves by the same offset (1,1,-1).
-        Build3D.Same(new[] { V(0, 0, 0), V(0, 1, 0), V(1, 1, 0), V(1, 0, 0), V(1, 1, 0), V(1, 2, 0), V(1, 0, 1) }, mesh.vertices);
+        // Positions go through each transform, like the deltas: oral anchor 0 (world (5,0,3)) snaps onto
+        // head vertex 2 (world (2,2,0)); oral 1 (5,3,3) moves by the same offset (-3,2,-3).
+        Build3D.Same(new[] { V(0, 0, 0), V(0, 2, 0), V(2, 2, 0), V(2, 0, 0), V(2, 2, 0), V(2, 5, 0), V(8, 0, 3) }, mesh.vertices);
         Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 4, 5, 6 }, mesh.triangles);
         Assert.Equal(head.uv.Concat(oral.uv), mesh.uv);
         SubMeshes(mesh, (0, 6, MeshTopology.Triangles), (6, 3, MeshTopology.Triangles));
@@ -125,17 +126,22 @@ public class MeshUtilityTests
         TestScene.New();
         var headT = new GameObject("Head").transform;
         headT.position = V(0, 0, 5);
+        headT.localScale = V(2, 2, 2);
         var oralT = new GameObject("Oral").transform;
         oralT.position = V(1, 0, 0);
         var head = Build3D.Mesh(Build3D.Quad, ("jawOpen", V(1, 0, 0)));
         var oral = Build3D.Mesh(Build3D.Tri, ("jawOpen", V(0, 1, 0)));
         var pair = Pair("{\"keyArray\":[2],\"valueArray\":[0,1]}");
-        var expected = new[] { V(0, 0, 5), V(0, 1, 5), V(1, 1, 5), V(1, 0, 5), V(1, 1, 5), V(1, 1, 1), V(2, 0, 1) };
-        var deltas = Build3D.Of(4, V(1, 0, 0)).Concat(Build3D.Of(3, V(0, 1, 0))).ToArray();
+        var expected = new[] { V(0, 0, 5), V(0, 2, 5), V(2, 2, 5), V(2, 0, 5), V(2, 2, 5), V(1, 1, 1), V(2, 0, 1) };
+        // Deltas go through the same transforms as the positions, without translation.
+        var deltas = Build3D.Of(4, V(2, 0, 0)).Concat(Build3D.Of(3, V(0, 1, 0))).ToArray();
 
         var buildin = BlendShapeUtility.CombineMeshBuildinWithVerticesPair(headT, head, oralT, oral, pair);
         Build3D.Same(expected, buildin.vertices);
         Build3D.Same(deltas, Build3D.Deltas(buildin, "jawOpen"));
+        // A null oral transform keeps the oral mesh in its own space, welding included.
+        var local = new[] { V(0, 0, 5), V(0, 2, 5), V(2, 2, 5), V(2, 0, 5), V(2, 2, 5), V(0, 1, 1), V(1, 0, 1) };
+        Build3D.Same(local, BlendShapeUtility.CombineMeshBuildinWithVerticesPair(headT, head, null, oral, pair).vertices);
 
         var smr = new GameObject("Combined").AddComponent<SkinnedMeshRenderer>();
         var target = new Mesh();
@@ -146,6 +152,8 @@ public class MeshUtilityTests
         Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 4, 5, 6 }, target.triangles);
         SubMeshes(target, (0, 6, MeshTopology.Triangles), (6, 3, MeshTopology.Triangles));
         Build3D.Same(deltas, Build3D.Deltas(target, "jawOpen"));
+        BlendShapeUtility.CombineSkinnedMeshWithVerticesPair(headT, head, null, oral, pair, smr);
+        Build3D.Same(local, target.vertices);
     }
 
     [Fact]

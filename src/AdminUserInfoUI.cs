@@ -35,8 +35,8 @@ public class AdminUserInfoUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Shared by all page-1 searches from this panel. It goes back to 0 only when the limit is
-    /// reached and the network error UI is shown.
+    /// Shared by all page-1 searches from this panel. It goes back to 0 on any answer, and when the
+    /// limit is reached and the network error UI is shown.
     /// </summary>
     int retryCount = 0;
     private void OnSearchUserCallback(string ret, string error)
@@ -59,6 +59,7 @@ public class AdminUserInfoUI : MonoBehaviour
             }
         }
 
+        retryCount = 0;
         // A nonzero ret leaves the previous mSearchUsers in place, so the page labels and rows
         // stay as they were.
         ResultSearchUser result = JsonUtility.FromJson<ResultSearchUser>(ret);
@@ -85,7 +86,8 @@ public class AdminUserInfoUI : MonoBehaviour
         int curPage = Businesses.Instance.mSearchUsers.info.pageInfo.which_page;
         if (curPage - 1 > 0)
         {
-            BusinessWebMgr.Instance.SearchUser(curPage - 1, null, OnSearchUsersCallback);
+            requestPage = curPage - 1;
+            BusinessWebMgr.Instance.SearchUser(requestPage, null, OnSearchUsersCallback);
         }
     }
 
@@ -96,12 +98,14 @@ public class AdminUserInfoUI : MonoBehaviour
         // Nothing is requested from the last page. For example, page 3 of 3 stays put.
         if (curPage + 1 <= totalPage)
         {
-            BusinessWebMgr.Instance.SearchUser(curPage + 1, null, OnSearchUsersCallback);
+            requestPage = curPage + 1;
+            BusinessWebMgr.Instance.SearchUser(requestPage, null, OnSearchUsersCallback);
         }
     }
 
 
     int retryCount2 = 0;
+    int requestPage = 1;
     /// <summary>
     /// Reply handler for the previous and next page requests. On success the fetched page replaces
     /// the cached result and is drawn.
@@ -112,7 +116,7 @@ public class AdminUserInfoUI : MonoBehaviour
         {
             if (retryCount2 < BusinessWebMgr.Instance.RetryCount)
             {
-                BusinessWebMgr.Instance.SearchUser(1, null, OnSearchUsersCallback);
+                BusinessWebMgr.Instance.SearchUser(requestPage, null, OnSearchUsersCallback);
                 retryCount2++;
                 return;
             }
@@ -124,6 +128,7 @@ public class AdminUserInfoUI : MonoBehaviour
             }
         }
 
+        retryCount2 = 0;
         ResultSearchUser result = JsonUtility.FromJson<ResultSearchUser>(ret);
         if (result.ret == 0)
         {
@@ -147,7 +152,7 @@ public class AdminUserInfoUI : MonoBehaviour
         m_textName.text = data.info.uinfo.name;
         string status = "未实名";
         if (data.info.uinfo.status == 1) status = "实名中";
-        else if (data.info.uinfo.status == 2) status = "实名中";
+        else if (data.info.uinfo.status == 2) status = "已实名";
         m_textCertification.text = status;
 
         m_textCurrentPage.text = Businesses.Instance.mSearchUsers.info.pageInfo.which_page.ToString();

@@ -47,6 +47,7 @@ public class AdminUserItem : MonoBehaviour
             }
         }
 
+        retryCount = 0;
         ResultCommonInt result = JsonUtility.FromJson<ResultCommonInt>(ret);
         if (result.ret == 0)
         {
@@ -80,6 +81,7 @@ public class AdminUserItem : MonoBehaviour
             }
         }
 
+        retryCount2 = 0;
         ResultSearchUser result = JsonUtility.FromJson<ResultSearchUser>(ret);
         if (result.ret == 0)
         {

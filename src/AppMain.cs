@@ -63,12 +63,14 @@ public class AppMain : MonoSingleton<AppMain>
             if (fullTime == null)
             {
                 Debug.Log("DATE is null");
+                www.Dispose();
                 yield break;
             }
             Debug.Log(fullTime);
             decimal second = GetTimeSqite(FormattingGMT(fullTime).ToString("yyyy/M/d H:m:s", CultureInfo.InvariantCulture));
             mNetworkTime = (double)second;
         }
+        www.Dispose();
        
         
     }
@@ -189,6 +191,7 @@ public class AppMain : MonoSingleton<AppMain>
 
             if (postCB != null) postCB(json, "");
         }
+        request.Dispose();
     }
 
     /// <summary>

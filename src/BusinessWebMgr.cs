@@ -395,7 +395,7 @@ public class BusinessWebMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// This method does not call StartWaiting, yet PostWWWForm hides the mask on success. It reads
+    /// This method does not call StartWaiting, yet PostWWWForm hides the mask when it ends. It reads
     /// the token and uid from mCurrentLogin, which must already be set.
     /// </summary>
     public void UpdateUserPhoto(byte[] bytes, OnPostCallback postCB, OnProgressCallback progressCB = null)
@@ -671,7 +671,7 @@ public class BusinessWebMgr : MonoBehaviour
 
     /// <summary>
     /// This method does not call StartWaiting, but Post still hides the mask when the call
-    /// succeeds.
+    /// ends.
     /// </summary>
     public void SearchOrder(string token, int coid, int orderId, OnPostCallback postCB, OnProgressCallback progressCB = null)
     {
@@ -826,6 +826,7 @@ public class BusinessWebMgr : MonoBehaviour
                 callback(tex);
             }
         }
+        request.Dispose();
     }
 
     #region private method
@@ -848,9 +849,10 @@ public class BusinessWebMgr : MonoBehaviour
         if (request.isHttpError || request.isNetworkError)
         {
             Debug.Log(request.error);
+            // Ended before postCB, so a retry from the callback shows the mask again.
+            EndWaiting();
             if (postCB != null)
             {
-                // EndWaiting is not called on this branch.
                 postCB("", request.error);
             }
         }
@@ -864,6 +866,7 @@ public class BusinessWebMgr : MonoBehaviour
             // EndWaiting runs after postCB, so the callback sees the mask still shown.
             EndWaiting();
         }
+        request.Dispose();
     }
 
     /// <summary>
@@ -903,6 +906,7 @@ public class BusinessWebMgr : MonoBehaviour
         if (request.isHttpError || request.isNetworkError)
         {
             Debug.Log(request.error);
+            EndWaiting();
             if (postCB != null)
             {
                 postCB("", request.error);
@@ -918,6 +922,7 @@ public class BusinessWebMgr : MonoBehaviour
             }
             EndWaiting();
         }
+        request.Dispose();
     }
     #endregion
 }

@@ -404,8 +404,8 @@ public class CompanyInfo
     public int id;
     public int pid;
     public int createCoid; //<创建者所属单位id>
-    public int registerCode;//<企业登记号 用户判别是否重复>
-    public int taxCode;	//<企业税号>
+    public long registerCode;//<企业登记号 用户判别是否重复>
+    public string taxCode;	//<企业税号>
     public int type;		//<企业类型> ProvServerKind
     public int status; //<CompanyStauts>
     public int licenceStatus; //<审核状态 CompanyLicenceStauts>

@@ -36,6 +36,7 @@ public class CustomerInfoUI : MonoBehaviour
             return;
         }
 
+        retryCount = 0;
         ResultSearchCustomer ret1 = JsonUtility.FromJson<ResultSearchCustomer>(ret);
         if (ret1.ret == 0)
         {

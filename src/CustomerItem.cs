@@ -49,12 +49,22 @@ public class CustomerItem : MonoBehaviour
     {
         BusinessWebMgr.Instance.LoginCustomer(m_data.phone, (loginRet, loginError) =>
         {
+            if (!string.IsNullOrEmpty(loginError))
+            {
+                BusinessUIManager.Instance.ShowNetwrokErrorUI();
+                return;
+            }
             ResultLoginUser loginResult = JsonUtility.FromJson<ResultLoginUser>(loginRet);
             if (loginResult.ret == 0)
             {
                 string token = loginResult.info.token;
                 BusinessWebMgr.Instance.SearchCommingImage(token, loginResult.info.uinfo.id, 700, (searchRet, searchError) =>
                 {
+                    if (!string.IsNullOrEmpty(searchError))
+                    {
+                        BusinessUIManager.Instance.ShowNetwrokErrorUI();
+                        return;
+                    }
                     ResultSearchComming searchResult = JsonUtility.FromJson<ResultSearchComming>(searchRet);
                     if (searchResult.ret == 0)
                     {
@@ -95,6 +105,11 @@ public class CustomerItem : MonoBehaviour
         {
             BusinessWebMgr.Instance.LoginCustomer(m_data.phone, (loginRet, loginError) =>
             {
+                if (!string.IsNullOrEmpty(loginError))
+                {
+                    BusinessUIManager.Instance.ShowNetwrokErrorUI();
+                    return;
+                }
                 ResultLoginUser loginResult = JsonUtility.FromJson<ResultLoginUser>(loginRet);
                 if (loginResult.ret == 0)
                 {
@@ -102,6 +117,11 @@ public class CustomerItem : MonoBehaviour
                     BusinessWebMgr.Instance.SearchCommingImage(token, loginResult.info.uinfo.id, 700,
                         (searchRet, searchError) =>
                         {
+                            if (!string.IsNullOrEmpty(searchError))
+                            {
+                                BusinessUIManager.Instance.ShowNetwrokErrorUI();
+                                return;
+                            }
                             ResultSearchComming searchResult = JsonUtility.FromJson<ResultSearchComming>(searchRet);
                             if (searchResult.ret == 0)
                             {
@@ -118,11 +138,20 @@ public class CustomerItem : MonoBehaviour
                                     {
                                         BusinessWebMgr.Instance.DelComming(token, id, (delRet, delError) =>
                                         {
+                                            if (!string.IsNullOrEmpty(delError))
+                                            {
+                                                BusinessUIManager.Instance.ShowNetwrokErrorUI();
+                                                return;
+                                            }
                                             ResultBase delResult = JsonUtility.FromJson<ResultBase>(delRet);
                                             if (delResult.ret == 0)
                                             {
                                                 BusinessWebMgr.Instance.UpCommingImage(token, 700,
                                                     loginResult.info.uinfo.id, -1, uploadTex, OnUpCommingImage);
+                                            }
+                                            else
+                                            {
+                                                MessageBoxUI.Create("BusinessWebMgr.Instance.DelComming: " + delResult.retMsg);
                                             }
                                         });
                                     });
@@ -147,6 +176,17 @@ public class CustomerItem : MonoBehaviour
     private void OnUpCommingImage(string ret, string error)
     {
         Debug.Log(ret);
+        if (!string.IsNullOrEmpty(error))
+        {
+            BusinessUIManager.Instance.ShowNetwrokErrorUI();
+            return;
+        }
+        ResultBase result = JsonUtility.FromJson<ResultBase>(ret);
+        if (result.ret != 0)
+        {
+            MessageBoxUI.Create("BusinessWebMgr.Instance.UpCommingImage: " + result.retMsg);
+            return;
+        }
         MessageBoxUI.Create("上传成功");
     }
 }

@@ -68,8 +68,8 @@ public class TakePhotoUI : MonoBehaviour
             m_buttonQRCode.onClick.AddListener(OnQRCodeShow);
             m_buttonClose.onClick.AddListener(OnQRCodeClose);
             m_buttonClose2.onClick.AddListener(OnQRCodeClose);
+            m_buttonQRCode.gameObject.SetActive(false);
         }
-        m_buttonQRCode.gameObject.SetActive(false);
 
         // The user-login source swaps pages: page 2 shows while the toggle is on, page 1
         // otherwise.
@@ -144,8 +144,13 @@ public class TakePhotoUI : MonoBehaviour
 
     private void OnGetAppQRCode(string ret, string error)
     {
+        if (!string.IsNullOrEmpty(error))
+        {
+            MessageBoxUI.Create("获取信息失败，请检查网络" + error);
+            return;
+        }
         ResultUpload rsp = JsonUtility.FromJson<ResultUpload>(ret);
-        // ret 0 means success and info carries the image URL; the error argument is not read.
+        // ret 0 means success and info carries the image URL.
         if (rsp.ret == 0)
         {
             Debug.Log("获取成功,url=" + rsp.info);
@@ -311,6 +316,11 @@ public class TakePhotoUI : MonoBehaviour
 
     private void OnLoginUserCallback(string ret, string error)
     {
+        if (!string.IsNullOrEmpty(error))
+        {
+            MessageBoxUI.Create("获取信息失败，请检查网络" + error);
+            return;
+        }
         ResultLoginUser rsp = JsonUtility.FromJson<ResultLoginUser>(ret);
         if (rsp.ret == 0)
         {
@@ -326,6 +336,7 @@ public class TakePhotoUI : MonoBehaviour
             m_objTips3.gameObject.SetActive(true);
             // Starts the 300-second wait for OnGetUserDataW; the waiting panel stays up until data
             // arrives or time runs out.
+            timer = 0;
             startTimer = true;
 
             //手机号不为空
@@ -353,6 +364,11 @@ public class TakePhotoUI : MonoBehaviour
     // 查找顾客列表的消息回调
     void OnSearchCustomer(string ret, string error)
     {
+        if (!string.IsNullOrEmpty(error))
+        {
+            MessageBoxUI.Create("获取信息失败，请检查网络" + error);
+            return;
+        }
         ResultSearchCustomer rsp = JsonUtility.FromJson<ResultSearchCustomer>(ret);
         if (rsp.ret == 0)
         {
@@ -376,6 +392,10 @@ public class TakePhotoUI : MonoBehaviour
                     {
                         Debug.Log(ret2);
                         ResultBase rsp2 = JsonUtility.FromJson<ResultBase>(ret2);
+                        if (!string.IsNullOrEmpty(error2))
+                            MessageBoxUI.Create("注册客户账号失败，请检查网络" + error2);
+                        else if (rsp2.ret != 0)
+                            MessageBoxUI.Create("注册客户账号失败，请检查网络" + rsp2.retMsg);
                     });
             }
         }

@@ -106,6 +106,9 @@ public class BusinessSceneTests
         Assert.Equal(TestScene.AdminPhone, Businesses.Instance.BusinessAccountCache);
         Assert.Equal(7, Businesses.Instance.BusinessCoidCache);
         Assert.True(Businesses.Instance.m_isAdmin);
+        // A fifteen-digit registration number and a tax code with letters are kept as sent.
+        var company = Businesses.Instance.mSearchCompany.info.list.Single();
+        Assert.Equal((110108012345678L, "91110108MA01ABCD2X"), (company.registerCode, company.taxCode));
     }
 
     [Fact]
@@ -185,6 +188,10 @@ public class BusinessSceneTests
         Press(Customer("13700000004").m_btnSearch);
         Assert.Contains("MessageBox(Clone)/Content: 未查询到数据，请先上传", TestScene.Screen);
         Assert.False(view.gameObject.activeSelf);
+        TestScene.Click(Sure);
+        TestScene.Offline(() => Press(Customer("13700000001").m_btnSearch));
+        Assert.True(On("Canvas/Business/NetworkError"));
+        Assert.False(view.gameObject.activeSelf);
     }
 
     [Fact]
@@ -207,6 +214,14 @@ public class BusinessSceneTests
             TestScene.Click(Sure);
             Press(Customer("13700000002").m_btnSearch);
             Assert.Equal(40, BusinessUIManager.Instance.m_scrollImage.m_rawImage.texture.width);
+
+            // The network goes down once the customer's images were searched: the upload is not reported as done.
+            int searched = Sent("com/searchCommImg");
+            Customer("13700000004").m_btnUpload.OnPointerClick(new PointerEventData(EventSystem.current));
+            while (Sent("com/searchCommImg") == searched) EngineLoop.RunFrame();
+            TestScene.Offline(() => EngineLoop.RunUntilIdle());
+            Assert.True(On("Canvas/Business/NetworkError"));
+            Assert.DoesNotContain("上传成功", TestScene.Screen);
         }
         finally
         {
@@ -325,19 +340,14 @@ public class BusinessSceneTests
     {
         AdminAt(null);
         BusinessWebMgr.Instance.RetryCount = 2;
-        UnityWebRequest.HostMap["m.service-host.example"] = "http://127.0.0.1:1";
-        try
+        TestScene.Offline(() =>
         {
             TestScene.Logs.Clear();
             TestScene.Click(Admin + "Title/ButtonCustomer");
             Assert.Equal(3, Sent("third/searchUcMap"));
             Assert.True(On("Canvas/Business/NetworkError"));
             Assert.False(BusinessWebMgr.Instance.m_imageMask.activeSelf);
-        }
-        finally
-        {
-            UnityWebRequest.HostMap["m.service-host.example"] = TestScene.Server.BaseUrl;
-        }
+        });
     }
 
     [Fact]

@@ -92,6 +92,9 @@ public class PhotoScreenTests
 
         TestScene.Business();
         PlayerPrefs.SetInt("ModelDataSources", 1);
+        // A screen without the QR code button starts all the same.
+        var staff = (UserManagerUI)typeof(BusinessUIManager).GetField("m_UserManagerUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(BusinessUIManager.Instance);
+        staff.m_goCustomerLogin.GetComponent<TakePhotoUI>().m_buttonQRCode = null;
         TestScene.LoginStaff("1001");
         ui = TakePhotoUI.Instance;
         Assert.True(ui.m_toggleScan.isOn);
@@ -117,6 +120,8 @@ public class PhotoScreenTests
         var source = new ZXing.RGBLuminanceSource(rgb, w, h, ZXing.RGBLuminanceSource.BitmapFormat.RGB24);
         var result = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(source)));
         Assert.Equal("1001@13800000000", result.Text);
+        TestScene.Offline(() => { ui.m_buttonQRCode.onClick.Invoke(); EngineLoop.RunUntilIdle(); });
+        Assert.Contains("MessageBox(Clone)/Content: 获取信息失败，请检查网络", TestScene.Screen);
         TestScene.Click(P + "QRCode/ButtonClose");
         Assert.False(ui.m_uiQRCode.activeSelf);
 

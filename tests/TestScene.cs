@@ -84,6 +84,14 @@ public static class TestScene
 
     public static string Screen { get { return SceneHost.Screen(); } }
 
+    /// <summary>Runs act while the web service host answers nothing (a closed port), as with the network down.</summary>
+    public static void Offline(System.Action act)
+    {
+        UnityWebRequest.HostMap["m.service-host.example"] = "http://127.0.0.1:1";
+        try { act(); }
+        finally { UnityWebRequest.HostMap["m.service-host.example"] = Server.BaseUrl; }
+    }
+
     public static void Click(string path)
     {
         SceneHost.Click(path);

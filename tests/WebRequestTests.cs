@@ -214,6 +214,29 @@ public class WebRequestTests
     }
 
     [Fact]
+    public void FailedRequestsPassTheErrorAndEndTheWait()
+    {
+        TestScene.Business();
+        var sends = new Action<BusinessWebMgr.OnPostCallback>[]
+        {
+            cb => Web.GetChkCode(NewPhone(), cb),
+            cb => Web.UpCommingImage("tk", 700, 1, -1, new Texture2D(2, 2), cb),
+        };
+        foreach (var send in sends)
+        {
+            string error = null;
+            TestScene.Offline(() =>
+            {
+                send((r, e) => error = e);
+                Assert.True(Web.m_imageMask.activeSelf);
+                EngineLoop.RunUntilIdle();
+            });
+            Assert.False(string.IsNullOrEmpty(error));
+            Assert.False(Web.m_imageMask.activeSelf);
+        }
+    }
+
+    [Fact]
     public void RsaEncryptIsRandomisedOneKeyBlock()
     {
         TestScene.New();

@@ -23,7 +23,8 @@ namespace StandIn.Server
     internal class CompanyRec
     {
         public int id, type, status;
-        public string name, tel, addTm, appId, appSecret;
+        public long registerCode;
+        public string name, tel, addTm, appId, appSecret, taxCode;
         public CompanyRec Copy() { return (CompanyRec)MemberwiseClone(); }
     }
 

@@ -394,8 +394,8 @@ public class BlendShapeUtility
         {
             var item = finalMeshList[i];
             var transform = finalTransformList[i];
-            var verticesCountTopology1 = verticesCount;
-            var trianglesCountTopology4 = trianglesCount;
+            var verticesStart = verticesCount;
+            var trianglesStart = trianglesCount;
 
             var itemVertices = item.vertices;
             var itemUv = item.uv;
@@ -438,15 +438,15 @@ public class BlendShapeUtility
                     // Each source submesh becomes its own submesh, shifted by the indices written
                     // before this mesh. Example: after a base with 300 indices, an added submesh
                     // with start 0 and count 60 becomes start 300, count 60.
-                    indexSubStart = trianglesCountTopology4 + subMesh.indexStart;
-                    indexSubEnd = trianglesCountTopology4 + subMesh.indexStart + subMesh.indexCount;
+                    indexSubStart = trianglesStart + subMesh.indexStart;
+                    indexSubEnd = trianglesStart + subMesh.indexStart + subMesh.indexCount;
                 }
                 else if (subMesh.topology == MeshTopology.Points)
                 {
                     // For point topology, the start is shifted by the number of vertices written
                     // before this mesh instead.
-                    indexSubStart = verticesCountTopology1 + subMesh.indexStart;
-                    indexSubEnd = verticesCountTopology1 + subMesh.indexStart + subMesh.indexCount;
+                    indexSubStart = verticesStart + subMesh.indexStart;
+                    indexSubEnd = verticesStart + subMesh.indexStart + subMesh.indexCount;
                 }
                 UnityEngine.Rendering.SubMeshDescriptor subMesh1Des = new UnityEngine.Rendering.SubMeshDescriptor(indexSubStart, indexSubEnd - indexSubStart, subMesh.topology);
                 subMeshList.Add(subMesh1Des);

@@ -37,16 +37,16 @@ public class CustomerInfoUI : MonoBehaviour
         }
 
         retryCount = 0;
-        ResultSearchCustomer ret1 = JsonUtility.FromJson<ResultSearchCustomer>(ret);
-        if (ret1.ret == 0)
+        ResultSearchCustomer result = JsonUtility.FromJson<ResultSearchCustomer>(ret);
+        if (result.ret == 0)
         {
-            Businesses.Instance.mSearchCustomer = ret1;
+            Businesses.Instance.mSearchCustomer = result;
             InitCustomerInfo();
         }
         else
         {
             Debug.LogError("查找客户信息失败，请检查网络");
-            MessageBoxUI.Create("查找客户信息失败，请检查网络" + ret1.retMsg);
+            MessageBoxUI.Create("查找客户信息失败，请检查网络" + result.retMsg);
         }
     }
 
@@ -65,8 +65,8 @@ public class CustomerInfoUI : MonoBehaviour
             customer.SetActive(true);
 
             var data = Businesses.Instance.mSearchCustomer.info.list[i];
-            CustomerItem abUpdateItem = customer.GetComponent<CustomerItem>();
-            abUpdateItem.InitInfo(data);
+            CustomerItem customerItem = customer.GetComponent<CustomerItem>();
+            customerItem.InitInfo(data);
         }
     }
 

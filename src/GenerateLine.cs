@@ -81,10 +81,10 @@ public class GenerateLine : MonoBehaviour
     void Update()
     {
         int width = DeformUI.Instance.m_RemajiAfterCamera.pixelWidth;
-        Vector3 endPos_ = DeformUI.Instance.m_RemajiAfterCamera.WorldToScreenPoint(mTranBone.position);
+        Vector3 boneScreenPos = DeformUI.Instance.m_RemajiAfterCamera.WorldToScreenPoint(mTranBone.position);
         // Aligns the camera's right edge with the screen's right edge. For example, a camera 800
         // px wide on a 1920 screen maps x 700 to 1820.
-        endPos = new Vector2(Screen.width + (endPos_.x - width), endPos_.y);
+        endPos = new Vector2(Screen.width + (boneScreenPos.x - width), boneScreenPos.y);
         float yaw = ActiveScene.Instance.Stage.transform.localRotation.eulerAngles.y;
         // The line shows only within 50 degrees of yaw 0 on either side (0 to 50 or 310 to 360).
         if ((yaw >= 0 && yaw <= 50) || (yaw >= 310 && yaw <= 360))

@@ -176,8 +176,8 @@ public class JoyStickRect : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
         }
 
         //由于慢反射正负刚好相反，所以将xz的滑动参数交换
-        float aa = Mathf.Clamp(touchedAxis.x, -JoyStickRange, JoyStickRange) / JoyStickRange;
-        float aaaa = Mathf.Clamp(touchedAxis.y, -JoyStickRange, JoyStickRange) / JoyStickRange;
+        float horizontal = Mathf.Clamp(touchedAxis.x, -JoyStickRange, JoyStickRange) / JoyStickRange;
+        float vertical = Mathf.Clamp(touchedAxis.y, -JoyStickRange, JoyStickRange) / JoyStickRange;
         // eulerAngles.y is already 0 to under 360; the modulo only guards that edge.
         float xzRange = YawTransform.eulerAngles.y;
         xzRange = xzRange % 360;
@@ -185,28 +185,28 @@ public class JoyStickRect : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
         // horizontal.
         if ((xzRange >= 45 && xzRange < 135) || (xzRange >= 225 && xzRange < 315))
         {
-            Axis.SetValueZ(aa);
-            Axis.SetValueY(aaaa);
+            Axis.SetValueZ(horizontal);
+            Axis.SetValueY(vertical);
             if (SliderZ)
             {
-                SliderZ.value = aa;
+                SliderZ.value = horizontal;
             }
             if (SliderY)
             {
-                SliderY.value = aaaa;
+                SliderY.value = vertical;
             }
         }
         else if ((xzRange >= 0 && xzRange < 45) || (xzRange >= 135 && xzRange < 225) || (xzRange >= 315 && xzRange < 360))
         {
-            Axis.SetValueX(aa);
-            Axis.SetValueY(aaaa);
+            Axis.SetValueX(horizontal);
+            Axis.SetValueY(vertical);
             if (SliderX)
             {
-                SliderX.value = aa;
+                SliderX.value = horizontal;
             }
             if (SliderY)
             {
-                SliderY.value = aaaa;
+                SliderY.value = vertical;
             }
         }
     }

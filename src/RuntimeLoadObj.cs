@@ -13,8 +13,8 @@ public class RuntimeLoadObj : MonoBehaviour
 
         GameObject loadOBj = new OBJLoader().Load(filePath, false);
         // An active object named "Stage" must exist, or SetParent fails on null.
-        GameObject gameObject01 = GameObject.Find("Stage");
-        loadOBj.transform.SetParent(gameObject01.transform);
+        GameObject stage = GameObject.Find("Stage");
+        loadOBj.transform.SetParent(stage.transform);
         loadOBj.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
         // Scale and position are local to Stage.
         loadOBj.transform.localPosition = new Vector3(0, 173, 0);

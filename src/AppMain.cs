@@ -134,7 +134,7 @@ public class AppMain : MonoSingleton<AppMain>
         dtime = new DateTime(time[0], time[1], time[2], time[3], time[4], time[5]);
         Debug.Log(dtime);
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
-        return (dtime.Ticks - startTime.Ticks) / 10000000; ;
+        return (dtime.Ticks - startTime.Ticks) / 10000000;
     }
     /// <summary>
     /// 转换时间

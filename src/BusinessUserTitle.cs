@@ -76,7 +76,7 @@ public class BusinessUserTitle : MonoBehaviour
         else
         {
             Debug.LogError("更新员工信息失败！");
-            MessageBoxUI.Create("更新员工信息失败，请检查网络" + result.retMsg, null, null, null, null);
+            MessageBoxUI.Create("更新员工信息失败，请检查网络" + result.retMsg);
         }
     }
 
@@ -92,7 +92,7 @@ public class BusinessUserTitle : MonoBehaviour
         else
         {
             Debug.LogError("更新员工信息失败！");
-            MessageBoxUI.Create("更新员工信息失败，请检查网络" + result.retMsg, null, null, null, null);
+            MessageBoxUI.Create("更新员工信息失败，请检查网络" + result.retMsg);
         }
     }
     private void OnDownloadPhoto(Texture2D texture)
@@ -173,11 +173,11 @@ public class BusinessUserTitle : MonoBehaviour
                 m_buttonSetting.GetComponentInChildren<Text>().color = Color.white;
                 break;
             case 1:
-                m_buttonCustomerInfo.GetComponentInChildren<Text>().color = new Color(0.03137255f, 1f, 0.91764706f);
+                m_buttonCustomerInfo.GetComponentInChildren<Text>().color = new Color(8 / 255.0f, 255 / 255.0f, 234 / 255.0f);
                 m_buttonSetting.GetComponentInChildren<Text>().color = Color.white;
                 break;
             case 2:
-                m_buttonSetting.GetComponentInChildren<Text>().color = new Color(0.03137255f, 1f, 0.91764706f);
+                m_buttonSetting.GetComponentInChildren<Text>().color = new Color(8 / 255.0f, 255 / 255.0f, 234 / 255.0f);
                 m_buttonCustomerInfo.GetComponentInChildren<Text>().color = Color.white;
                 break;
             default:

@@ -385,7 +385,7 @@ public class BusinessWebMgr : MonoBehaviour
         //手机号
         if (!string.IsNullOrEmpty(phoneNum))
         {
-            formData.Add(new MultipartFormDataSection("phone", phoneNum.ToString()));
+            formData.Add(new MultipartFormDataSection("phone", phoneNum));
         }
         if (!string.IsNullOrEmpty(param1))
         {

@@ -12,7 +12,7 @@ public class ForthFloatControl : MonoBehaviour
     /// </summary>
     public void ShowItem(GameObject item)
     {
-        for (int i = 0, count = (int)transform.childCount; i < count; i++)
+        for (int i = 0, count = transform.childCount; i < count; i++)
         {
             var child = transform.GetChild(i);
             child.gameObject.SetActive(false);

@@ -254,7 +254,6 @@ public class TakePhotoUI : MonoBehaviour
         // Height stays fixed and width follows the texture's aspect ratio; for example, height 800
         // with a 1080x1920 photo gives width 450.
         float newH = m_RawImage.transform.GetComponent<RectTransform>().sizeDelta.y;
-        float oldH = m_RawImage.transform.GetComponent<RectTransform>().sizeDelta.x;
         float newW = newH * tex.width / tex.height;
         Vector2 newSize = new Vector2(newW, newH);
         m_RawImage.transform.GetComponent<RectTransform>().sizeDelta = newSize;
@@ -273,7 +272,6 @@ public class TakePhotoUI : MonoBehaviour
             m_RawImageLeft.texture = tex;
 
             float newH = m_RawImageLeft.transform.GetComponent<RectTransform>().sizeDelta.y;
-            float oldH = m_RawImageLeft.transform.GetComponent<RectTransform>().sizeDelta.x;
             float newW = newH * tex.width / tex.height;
             Vector2 newSize = new Vector2(newW, newH);
             m_RawImageLeft.transform.GetComponent<RectTransform>().sizeDelta = newSize;
@@ -287,7 +285,6 @@ public class TakePhotoUI : MonoBehaviour
             m_RawImageRight.texture = tex;
 
             float newH = m_RawImageRight.transform.GetComponent<RectTransform>().sizeDelta.y;
-            float oldH = m_RawImageRight.transform.GetComponent<RectTransform>().sizeDelta.x;
             float newW = newH * tex.width / tex.height;
             Vector2 newSize = new Vector2(newW, newH);
             m_RawImageRight.transform.GetComponent<RectTransform>().sizeDelta = newSize;

@@ -1,4 +1,4 @@
-// Jobs 1-15 and 17 of the business app, driven through the example host's scene and the stand-in server.
+// The business app, driven through the example host's scene and the stand-in server.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 24-32: the 3D and editing components from their own start (public calls and Unity messages),
+// The 3D and editing components from their own start (public calls and Unity messages),
 // in small scenes built under an inactive root and activated like a scene load.
 using System.Collections.Generic;
 using System.IO;

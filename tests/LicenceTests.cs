@@ -1,4 +1,4 @@
-// Job 16: Businesses' licence, trial and renewal checks against AppMain's network time (the server's
+// Businesses' licence, trial and renewal checks against AppMain's network time (the server's
 // Date header, which AppMain.GetNetworkTime shifts by 8 hours).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs 22 and 23: BlendShapeUtility's mesh joins and BlendShapePlayer, on meshes built here.
+// BlendShapeUtility's mesh joins and BlendShapePlayer, on meshes built here.
 using System;
 using System.Collections.Generic;
 using System.IO;

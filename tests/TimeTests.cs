@@ -1,4 +1,4 @@
-// Job 33: TimeUtility's conversions and AppMain's parsing of the server's Date header.
+// TimeUtility's conversions and AppMain's parsing of the server's Date header.
 using System;
 using System.Globalization;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Job 18: BusinessWebMgr's requests as public calls, each answered by the web service stand-in.
+// BusinessWebMgr's requests as public calls, each answered by the web service stand-in.
 // Tests that write data work in a business of their own, so the seed business stays as it was.
 using System;
 using System.Linq;
